@@ -36,7 +36,7 @@ namespace CommonMarsTransportOperate
         {
             bool bRes = false;
 
-            AutoResetEvent locker = new AutoResetEvent(false);
+            using AutoResetEvent locker = new AutoResetEvent(false);
 
             // The 32-bit addr packs the card register address: the high 16 bits become xAddr and
             // the low 16 bits yAddr, e.g. 0x00020010 gives xAddr 0x0002 and yAddr 0x0010.
@@ -94,7 +94,7 @@ namespace CommonMarsTransportOperate
             string strTag,
             int replayDataLen)
         {
-            AutoResetEvent locker = new AutoResetEvent(false);
+            using AutoResetEvent locker = new AutoResetEvent(false);
 
             // Arithmetic shift of a negative addr sign-extends, but the cast to ushort keeps only
             // the low 16 bits of the result, so xAddr matches the masked form used for writes.
