@@ -62,7 +62,6 @@ namespace CommonMarsTransportOperate
                 null,   //beginHandler
                 (sender, readResult) =>
                 {
-                    PackageRequestWriteData package = readResult.Request as PackageRequestWriteData;
                     // Success needs the package processed, communication OK and a zero ack code;
                     // any other reply counts as a failed write.
                     bRes = IsCompleteOK(readResult.Request);
