@@ -53,7 +53,7 @@ namespace CommonMarsTransportOperate
                 (ushort)scanBoardPosition.ScanBdIndex,  //scanner
                 xAddr,  //xaddr
                 yAddr,  //yaddr
-                (byte)0,  //byteIndex
+                0,  //byteIndex
                 CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT,   //TimeOut
                 strTag,     //strTag
                 false,  //repetFlag
@@ -111,7 +111,7 @@ namespace CommonMarsTransportOperate
                 (ushort)scanBoardPosition.ScanBdIndex,  //scanner
                 xAddr,  //xaddr
                 yAddr,  //yaddr
-                (byte)0,   //byteIndex
+                0,   //byteIndex
                 CommandTimeOut.SENDER_SIMPLYCOMMAND_TIMEOUT,   //TimeOut
                 strTag, //strTag
                 replayDataLen, //data
